@@ -424,6 +424,7 @@ public class PlayerOtherAI : MonoBehaviour
 
 	public static void ClearConsole()		// 清空控制台消息
 	{
+		Debug.ClearDeveloperConsole();
 	}
 
 	/// <summary>

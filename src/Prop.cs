@@ -1,0 +1,8 @@
+public class Prop
+{
+	public enum PropType
+	{
+		// The same number as the bonus, since the AI compares the two.
+		TURBO = (int)OnTheRunObjectsPool.ObjectType.BonusTurbo,
+	}
+}
