@@ -1,13 +1,14 @@
 // The engine's part: builds the scene of a race, as the engine would load it, and runs its loop.
 using UnityEngine;
 
-static class Program
+public static class Program
 {
-	static PlayerKinematics Car(string name, string tag, float x, float speed)
+	// A car on the road: its motion and its draft.
+	public static PlayerKinematics Car(string name, string tag, Vector3 position, float speed)
 	{
 		GameObject car = new GameObject(name);
 		car.tag = tag;
-		car.transform.position = new Vector3(x, 0, 0);
+		car.transform.position = position;
 		PlayerKinematics kinematics = car.AddComponent<PlayerKinematics>();
 		kinematics.targetSpeed = speed;
 		kinematics.turboSpeed = speed * 1.5f;
@@ -25,8 +26,8 @@ static class Program
 		managers.AddComponent<OnTheRunSpawnManager>();
 		OnTheRunObjectsPool objectsPool = managers.AddComponent<OnTheRunObjectsPool>();
 
-		PlayerKinematics player = Car("Player", "Player", 0f, 40f);
-		PlayerKinematics opponent = Car("Opponent", "Untagged", -6f, 50f);
+		PlayerKinematics player = Car("Player", "Player", new Vector3(0f, 0, 0), 40f);
+		PlayerKinematics opponent = Car("Opponent", "Untagged", new Vector3(-6f, 0, 0), 50f);
 		PlayerOtherAI ai = opponent.gameObject.AddComponent<PlayerOtherAI>();
 
 		float[] traffic = { 80f, 3f, 160f, 0f, 230f, -3f, 320f, 3f, 420f, 0f, 520f, -6f };		// z, x of each car

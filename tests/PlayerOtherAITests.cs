@@ -9,19 +9,6 @@ public class PlayerOtherAITests
 	OnTheRunObjectsPool objectsPool;
 	PlayerKinematics opponent;
 
-	PlayerKinematics Car(string name, float x, float z, float speed)
-	{
-		GameObject car = new GameObject(name);
-		car.tag = name;
-		car.transform.position = new Vector3(x, 0, z);
-		PlayerKinematics kinematics = car.AddComponent<PlayerKinematics>();
-		kinematics.targetSpeed = speed;
-		kinematics.turboSpeed = speed * 1.5f;
-		kinematics.acceleration = 10f;
-		car.AddComponent<PlayerDraft>();
-		return kinematics;
-	}
-
 	// The player starts at 0 in the middle lane; the opponent at x, z, at the same speed.
 	PlayerOtherAI Race(float x, float z, float speed, int playerLevel)
 	{
@@ -32,8 +19,8 @@ public class PlayerOtherAITests
 		gameplay = managers.AddComponent<OnTheRunGameplay>();
 		managers.AddComponent<OnTheRunSpawnManager>();
 		objectsPool = managers.AddComponent<OnTheRunObjectsPool>();
-		Car("Player", 0, 0, speed);
-		opponent = Car("Opponent", x, z, speed);
+		Program.Car("Player", "Player", new Vector3(0, 0, 0), speed);
+		opponent = Program.Car("Opponent", "Untagged", new Vector3(x, 0, z), speed);
 		PlayerOtherAI ai = opponent.gameObject.AddComponent<PlayerOtherAI>();
 		ai.PlayerLevel = playerLevel;
 		gameplay.Gameplaystarted = true;

@@ -87,7 +87,7 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = false;
-			foreach (Component component in gameObject.components.ToArray())
+			foreach (Component component in gameObject.components)
 			{
 				received |= Engine.Call(component, methodName, value);
 			}
