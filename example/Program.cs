@@ -17,14 +17,21 @@ public static class Program
 		return kinematics;
 	}
 
+	// The object that the scripts find by its tag: the race, its spawn manager and its objects pool.
+	public static OnTheRunGameplay Managers()
+	{
+		GameObject managers = new GameObject("GameplayManagers");
+		managers.tag = "GameplayManagers";
+		managers.AddComponent<OnTheRunSpawnManager>();
+		managers.AddComponent<OnTheRunObjectsPool>();
+		return managers.AddComponent<OnTheRunGameplay>();
+	}
+
 	static void Main()
 	{
 		Random.InitState(1);		// the same race on every run
-		GameObject managers = new GameObject("GameplayManagers");
-		managers.tag = "GameplayManagers";
-		OnTheRunGameplay gameplay = managers.AddComponent<OnTheRunGameplay>();
-		managers.AddComponent<OnTheRunSpawnManager>();
-		OnTheRunObjectsPool objectsPool = managers.AddComponent<OnTheRunObjectsPool>();
+		OnTheRunGameplay gameplay = Managers();
+		OnTheRunObjectsPool objectsPool = OnTheRunObjectsPool.Instance;
 
 		PlayerKinematics player = Car("Player", "Player", new Vector3(0f, 0, 0), 40f);
 		PlayerKinematics opponent = Car("Opponent", "Untagged", new Vector3(-6f, 0, 0), 50f);

@@ -14,11 +14,8 @@ public class PlayerOtherAITests
 	{
 		Engine.Clear();
 		Random.InitState(7);
-		GameObject managers = new GameObject("GameplayManagers");
-		managers.tag = "GameplayManagers";
-		gameplay = managers.AddComponent<OnTheRunGameplay>();
-		managers.AddComponent<OnTheRunSpawnManager>();
-		objectsPool = managers.AddComponent<OnTheRunObjectsPool>();
+		gameplay = Program.Managers();
+		objectsPool = OnTheRunObjectsPool.Instance;
 		Program.Car("Player", "Player", new Vector3(0, 0, 0), speed);
 		opponent = Program.Car("Opponent", "Untagged", new Vector3(x, 0, z), speed);
 		PlayerOtherAI ai = opponent.gameObject.AddComponent<PlayerOtherAI>();
