@@ -765,7 +765,7 @@ public class PlayerOtherAI : MonoBehaviour
 			BaseAI.ACTION_CHANGELANE_DISTANCE[1] = 125 + (int)Mathf.Floor(transform.position.z / 1000) * 5;
 			mActionCheck.nextChangeLane = (int)(player.Distance + randomDistance(BaseAI.ACTION_CHANGELANE_DISTANCE));
 			float rate = (1 - Mathf.Pow(dis, 0.33f) / 50) * ( 0.02f - 0.01f * Mathf.Pow(localSpeed ,2 ) - 0.2f * playerLevel / 30);
-			if(Random.Range(0, 1) <= rate )
+			if(Random.Range(0f, 1f) <= rate )
 				runAction(ActionType.kActionChangeLane);
 		}
 	}

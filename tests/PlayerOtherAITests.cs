@@ -83,6 +83,10 @@ public class PlayerOtherAITests
 		Assert.False(opponent.TurboOn);
 		Assert.True(StepUntil(() => gameplay.TurboOtherCounter == 0, 20000));
 		Assert.True(opponent.TurboOn);
+
+		// A lane change is drawn at about 1% a check here: over some 20 checks it stays in lane.
+		Race(0f, 200f, 50f, 1);
+		Assert.False(StepUntil(() => opponent.CurrentLane != 2, 2000));
 	}
 
 	[Fact]
