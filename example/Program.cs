@@ -61,6 +61,6 @@ public static class Program
 				last = state;
 			}
 		}
-		ai.stopRefersh();
+		ai.stopRefresh();
 	}
 }

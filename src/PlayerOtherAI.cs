@@ -11,7 +11,7 @@ public class PlayerOtherAI : MonoBehaviour
 	public static class BaseAI
 	{
 		public static int[] ACTION_TRUCH_DISTANCE = { 70, 100 };			// 开铲车
-		public static int[] ACTION_REARHINT_DISTANCE = { 70, 100 };		// 后撞
+		public static int[] ACTION_REARHIT_DISTANCE = { 70, 100 };		// 后撞
 		public static int[] ACTION_SPECIAL_DISTANCE = { 1200, 2200 };		// 超状态
 		public static int[] ACTION_TURBO_DISTANCE = { 400, 1100 };		// 加涡轮
 		public static int[] ACTION_CHANGELANE_DISTANCE = new int[2];		// 换车道
@@ -19,10 +19,10 @@ public class PlayerOtherAI : MonoBehaviour
 
 		public const int AI_VIEW_HEIGHT = 100;				// Ai查看高度
 		public const float AISensitivity = 0.1f;			// 玩家和对手灵敏度系数，在玩家规格不是默认值的情况下使用
-		public const float SEARCH_BACK_WEIGTH = 0f;		// AI被查找权值
+		public const float SEARCH_BACK_WEIGHT = 0f;		// AI被查找权值
 		public const float EXCEED_LANE_MAX_VALUATION = -5f;	// 超出边界最大回费
 
-		public const float NORMAL_CAR_WEITH = 6f;			// 普通车辆计算权值
+		public const float NORMAL_CAR_WEIGHT = 6f;			// 普通车辆计算权值
 
 		public static float[] NORMAL_CAR_DISTANCE_ALLOW = { 2f, 0.5f, 0.2f, 0.1f };	// 正值距离权值常数  <0  AI < player
 		public static float[] NORMAL_CAR_DISTANCE_BAD =	{ -4f, -0.5f, -0.2f, -0.1f };	// 负值距离权值常数  >0  AI > player
@@ -31,11 +31,11 @@ public class PlayerOtherAI : MonoBehaviour
 		public const float NORMAL_NEAR_CAR_COMPANY = 3f;		// 近点车辆计算权值
 		public const float NORMAL_NEAR_TURBO_COMPANY = 2f;		// 近点涡轮计算权值
 		public const float NORMAL_NEAR_COIN_COMPANY = 2f;		// 近点金币计算权值
-		public const float NORMAL_NEAR_SHEILD_COMPANY = 2f;		// 近点护盾计算权值
+		public const float NORMAL_NEAR_SHIELD_COMPANY = 2f;		// 近点护盾计算权值
 		public const float NORMAL_NEAR_TURBO_MAX_COMPANY = 6f;		// 超状态道具权值
 
 		public const float PROPS_COIN_VALUATION = 0.1f;		// 金币估价
-		public const float PROPS_SHEILD_VALUATION = 0.5f;		// 护盾估价
+		public const float PROPS_SHIELD_VALUATION = 0.5f;		// 护盾估价
 		public const float PROPS_TURBO_VALUATION = 2f;		// 涡轮估价
 
 		public const float TRUCK_NULL_VALUATION = 0.3f;		// 空车估价
@@ -60,8 +60,8 @@ public class PlayerOtherAI : MonoBehaviour
 	protected int distance;
 
 	// AI
-	private float refershWaitTime;				// Ai检测周期  测试阶段使用0.1f, 0.1s;
-	protected int readyChangeLang = -1;
+	private float refreshWaitTime;				// Ai检测周期  测试阶段使用0.1f, 0.1s;
+	protected int readyChangeLane = -1;
 	protected PlayerKinematics player;			// 玩家信息
 	protected OnTheRunSpawnManager spawnManager;		// 游戏管理对象
 	protected bool startDraftSuperSpeed;		// 超状态
@@ -69,17 +69,17 @@ public class PlayerOtherAI : MonoBehaviour
 	protected float myPointZ;
 
 	protected OnTheRunGameplay gameplayManager;
-	protected int lastLand;
+	protected int lastLane;
 	protected GameObject lastSpeedCar;
-	protected GameObject[] m_seachRes;
-	protected bool promptlyRefershAI;
+	protected GameObject[] m_searchRes;
+	protected bool promptlyRefreshAI;
 	protected float targetSpeed;
 	protected int playerLevel = 1;
-	protected bool isRefershAIing;
+	protected bool isRefreshingAI;
 	protected bool isSpecialState;
 	protected int isFirstChangeState;
 	protected float backSpeed;
-	protected bool isStopRefersh;
+	protected bool isStopRefresh;
 
 	protected ActionCheck mActionCheck;
 
@@ -262,7 +262,7 @@ public class PlayerOtherAI : MonoBehaviour
 
 	void Start()
 	{
-		refershWaitTime = 0f;
+		refreshWaitTime = 0f;
 		player = gameObject.GetComponent<PlayerKinematics>();
 		gameplayManager = GameObject.FindGameObjectWithTag("GameplayManagers").GetComponent<OnTheRunGameplay>();
 		spawnManager = gameplayManager.GetComponent<OnTheRunSpawnManager>();
@@ -277,7 +277,7 @@ public class PlayerOtherAI : MonoBehaviour
 	/// <summary>
 	/// ai作弊功能，通超并成功后释放超状态作为疯狂加速实现逆袭
 	/// </summary>
-	void refershAICheat()
+	void refreshAICheat()
 	{
 		bool isCheat = false ;
 		if((myPointZ + 50 < otherPointZ && Random.Range(0, 0)  < 40) || (myPointZ + 20 < otherPointZ && Random.Range(0, 0)  < 20) )
@@ -288,7 +288,7 @@ public class PlayerOtherAI : MonoBehaviour
 		if(isCheat)
 		{
 			player.SendMessage("OnUpInputUp");
-			refershWaitTime = -5;
+			refreshWaitTime = -5;
 		}
 	}
 
@@ -315,7 +315,7 @@ public class PlayerOtherAI : MonoBehaviour
 		// Each action is scheduled at a random distance ahead of the car's current distance. An
 		// action cannot fire again before that distance is reached.
 		mActionCheck.nextTruch = (int)(player.Distance + randomDistance(BaseAI.ACTION_TRUCH_DISTANCE));	// 开铲车触发后，下次触发时间变长
-		mActionCheck.nextRearHit = (int)(player.Distance + randomDistance(BaseAI.ACTION_REARHINT_DISTANCE));	// 后撞同上
+		mActionCheck.nextRearHit = (int)(player.Distance + randomDistance(BaseAI.ACTION_REARHIT_DISTANCE));	// 后撞同上
 		mActionCheck.nextSpecial = (int)(player.Distance + randomDistance(BaseAI.ACTION_SPECIAL_DISTANCE));	// 超状态同上
 		mActionCheck.nextTurbo = (int)(player.Distance + randomDistance(BaseAI.ACTION_TURBO_DISTANCE));
 		// The lane-change window widens by 5 for every 1000 z travelled. Example: z = 2500 gives a
@@ -334,45 +334,45 @@ public class PlayerOtherAI : MonoBehaviour
 
 		// The loop alternates between waiting 0.1 s and refreshing at once, so the AI refreshes
 		// about twice per 0.1 s. Before gameplay starts it only waits.
-		while( !isStopRefersh)	// 控制线程
+		while( !isStopRefresh)	// 控制线程
 		{
 
-			if(! promptlyRefershAI  || !gameplayManager.Gameplaystarted )		// 游戏以及线程启动后
+			if(! promptlyRefreshAI  || !gameplayManager.Gameplaystarted )		// 游戏以及线程启动后
 			{
-				promptlyRefershAI = true;
+				promptlyRefreshAI = true;
 
 				yield return new WaitForSeconds(0.1f);
 			}
 			else
 			{
-				promptlyRefershAI = false;
+				promptlyRefreshAI = false;
 			}
 
-			refershAI();	// AI逻辑更新
+			refreshAI();	// AI逻辑更新
 		}
 	}
 
 
-	public void stopRefersh()	// 停止AI
+	public void stopRefresh()	// 停止AI
 	{
-		isStopRefersh = true;
+		isStopRefresh = true;
 	}
 
 	/// <summary>
 	/// Steers toward the best-scoring lane when near the player, and fires random actions when far
 	/// away.
 	/// </summary>
-	void refershAI()
+	void refreshAI()
 	{
 		// This skips a refresh while one is still running.
-		if(isRefershAIing)
+		if(isRefreshingAI)
 		{
 			return;
 		}
 
 		lock(this)
 		{
-			isRefershAIing = true;
+			isRefreshingAI = true;
 			isSpecialState = false;
 			if((player.TurboOn && player.TurboRatio >= 0.25f) || (player.SlipstreamOn && player.TurboRatio >= 0.25f) )
 			{
@@ -391,7 +391,7 @@ public class PlayerOtherAI : MonoBehaviour
 				{
 					resetActionDistance();
 				}
-				moreForeveryValation(Mathf.Abs(dis));
+				moreVariation(Mathf.Abs(dis));
 				isFirstChangeState = 1;
 			}
 			else
@@ -399,7 +399,7 @@ public class PlayerOtherAI : MonoBehaviour
 				isFirstChangeState = 0;
 				Vector3 aiPosition = new Vector3(transform.position.x , transform.position.y , transform.position.z);
 				int currLane = player.CurrentLane;
-				m_seachRes = OnTheRunObjectsPool.Instance.findRoadWayNearCar(aiPosition + Vector3.back * 0, player.playerDraft, BaseAI.AI_VIEW_HEIGHT);
+				m_searchRes = OnTheRunObjectsPool.Instance.findRoadWayNearCar(aiPosition + Vector3.back * 0, player.playerDraft, BaseAI.AI_VIEW_HEIGHT);
 
 				vValue res  = Valuation(aiPosition, currLane, 0, 2);
 			
@@ -417,7 +417,7 @@ public class PlayerOtherAI : MonoBehaviour
 				}
 			}
 
-			isRefershAIing = false;
+			isRefreshingAI = false;
 		}
 
 	}
@@ -528,13 +528,13 @@ public class PlayerOtherAI : MonoBehaviour
 			// For a side move, every car in the lanes on that side counts, not just the adjacent
 			// lane.
 			bool isWorking = (add > 0 ? i > line : add == 0 ? i == line : i < line);
-			// m_seachRes is indexed by lane, so it is expected to hold five entries. A null entry
+			// m_searchRes is indexed by lane, so it is expected to hold five entries. A null entry
 			// means no car was found in that lane.
-			if (m_seachRes[i] != null && isWorking)
+			if (m_searchRes[i] != null && isWorking)
 			{
 				int t = System.Math.Abs(i - line);
-				float playerPosition = m_seachRes[i].transform.position.z;
-				float distanceTemp = m_seachRes[i].transform.position.z - vec.z ;
+				float playerPosition = m_searchRes[i].transform.position.z;
+				float distanceTemp = m_searchRes[i].transform.position.z - vec.z ;
 				float currSpeed = player.targetSpeed + (gameplayManager.IsInWrongDirection(i) ? backSpeed : 0f);
 				float changeLineCoeff = t > 1 ? coeffDistance + (t - 1) * 0.3f : 1f;
 				// This is the distance covered during a lane change, using the 0.18 s change time.
@@ -706,8 +706,8 @@ public class PlayerOtherAI : MonoBehaviour
 
 			float distanceTemp = propZ - playerz;
 
-			int laneConut = System.Math.Abs(line - propLane);
-			float distanceCoeff = (distanceTemp - player.targetSpeed * 0.18f * (laneConut == 0 ? 0: laneConut == 1f? 0.3: (laneConut-1)*0.5+1) ) > 0 ? 1:0 ;		// 获取距离状态
+			int laneCount = System.Math.Abs(line - propLane);
+			float distanceCoeff = (distanceTemp - player.targetSpeed * 0.18f * (laneCount == 0 ? 0: laneCount == 1f? 0.3: (laneCount-1)*0.5+1) ) > 0 ? 1:0 ;		// 获取距离状态
 
 			float coeff = 0.18f * player.targetSpeed / distanceTemp;
 
@@ -720,7 +720,7 @@ public class PlayerOtherAI : MonoBehaviour
 	/// 更多变化
 	/// </summary>
 	/// <param name="dis">根据距离改变AI触发行为概率</param>
-	void moreForeveryValation(float dis)
+	void moreVariation(float dis)
 	{
 
 		float localSpeed = (player.targetSpeed / 100);
@@ -737,7 +737,7 @@ public class PlayerOtherAI : MonoBehaviour
 
 		if (player.Distance >= mActionCheck.nextRearHit && !isSpecialState)		// 后撞点火
 		{
-			mActionCheck.nextRearHit = (int)(player.Distance + randomDistance(BaseAI.ACTION_REARHINT_DISTANCE));
+			mActionCheck.nextRearHit = (int)(player.Distance + randomDistance(BaseAI.ACTION_REARHIT_DISTANCE));
 			float rate = (1 - Mathf.Pow(dis, 0.33f) /50) * ( 0.02f + 0.01f * Mathf.Pow(localSpeed, 2)  - 0.2f * playerLevel / 30); 
 			if(Random.Range(0, 100) <= rate * 100)
 				runAction(ActionType.kActionRearHit);
@@ -833,7 +833,7 @@ public class PlayerOtherAI : MonoBehaviour
 		if(startDraftSuperSpeed)
 		{
 			startDraftSuperSpeed = false;
-			readyChangeLang = -1;
+			readyChangeLane = -1;
 			return;
 		}
 	}

@@ -90,11 +90,11 @@ public class PlayerOtherAITests
 	}
 
 	[Fact]
-	public void AfterStopRefershACarCloseAheadNoLongerMovesIt()
+	public void AfterStopRefreshACarCloseAheadNoLongerMovesIt()
 	{
 		PlayerOtherAI ai = Race(0f, 0f, 10f, 30);
 		Assert.True(StepUntil(() => opponent.AIData != null, 20));
-		ai.stopRefersh();
+		ai.stopRefresh();
 		StepUntil(() => false, 20);
 		objectsPool.RequestObject(OnTheRunObjectsPool.ObjectType.TrafficCar, new Vector3(0f, 0, opponent.Distance + 20f));
 		Assert.False(StepUntil(() => opponent.CurrentLane != 2, 300));
