@@ -28,10 +28,10 @@ public class PlayerOtherAI : MonoBehaviour
 		public static float[] NORMAL_CAR_DISTANCE_BAD =	{ -4f, -0.5f, -0.2f, -0.1f };	// 负值距离权值常数  >0  AI > player
 		public static float[] NORMAL_LANE_VALUATION = { -0.1f, 0.0f, 0.1f, 0f, -0.1f };			// 玩家当前车道常数 < 0 不推荐，> 0 推荐， = 0 无优先
 		
-		public const float NORMAL_NEAR_CAR_COMPANY = 3f;		// 近点车辆计算权值
-		public const float NORMAL_NEAR_TURBO_COMPANY = 2f;		// 近点涡轮计算权值
-		public const float NORMAL_NEAR_COIN_COMPANY = 2f;		// 近点金币计算权值
-		public const float NORMAL_NEAR_SHIELD_COMPANY = 2f;		// 近点护盾计算权值
+		public const float NORMAL_NEAR_CAR_WEIGHT = 3f;		// 近点车辆计算权值
+		public const float NORMAL_NEAR_TURBO_WEIGHT = 2f;		// 近点涡轮计算权值
+		public const float NORMAL_NEAR_COIN_WEIGHT = 2f;		// 近点金币计算权值
+		public const float NORMAL_NEAR_SHIELD_WEIGHT = 2f;		// 近点护盾计算权值
 		public const float NORMAL_NEAR_TURBO_MAX_COMPANY = 6f;		// 超状态道具权值
 
 		public const float PROPS_COIN_VALUATION = 0.1f;		// 金币估价
@@ -403,14 +403,14 @@ public class PlayerOtherAI : MonoBehaviour
 
 				vValue res  = Valuation(aiPosition, currLane, 0, 2);
 			
-				// Valuation returns the chosen target lane in distance. If that lane equals the
+				// Valuation returns the chosen target lane. If that lane equals the
 				// current lane, both inputs keep their previous values.
-				if(res.distance < currLane)
+				if(res.lane < currLane)
 				{
 					player.InputOtherLeft = true;
 					player.InputOtherRight = false;
 				}
-				else if(res.distance > currLane)
+				else if(res.lane > currLane)
 				{		
 					player.InputOtherRight = true;
 					player.InputOtherLeft = false;
@@ -442,12 +442,12 @@ public class PlayerOtherAI : MonoBehaviour
 
 			#region 除当前车道外剩余车道评估
 			vValue left = Valuation(vec, line, -1, depth);
-			// Each leaf reports the current lane as its distance, so the side results are
+			// Each leaf reports the current lane, so the side results are
 			// overwritten with the lane they stand for.
-			left.distance = line - 1;
+			left.lane = line - 1;
 			vValue self = Valuation(vec, line, 0, depth);
 			vValue right = Valuation(vec, line, 1, depth);
-			right.distance = line + 1;
+			right.lane = line + 1;
 			left.valuation += getConfusionValue();
 			self.valuation += getConfusionValue();
 			right.valuation += getConfusionValue();
@@ -497,7 +497,7 @@ public class PlayerOtherAI : MonoBehaviour
 		vValue res1  = new vValue();
 
 
-		res1.distance = line;		// 作为最终参考值余量
+		res1.lane = line;		// 作为最终参考值余量
 
 		// 极左极右超地图边缘车道不可选
 		if(line + add < 0 || line + add > 4)
@@ -533,7 +533,7 @@ public class PlayerOtherAI : MonoBehaviour
 			if (m_searchRes[i] != null && isWorking)
 			{
 				int t = System.Math.Abs(i - line);
-				float playerPosition = m_searchRes[i].transform.position.z;
+				float carPositionZ = m_searchRes[i].transform.position.z;
 				float distanceTemp = m_searchRes[i].transform.position.z - vec.z ;
 				float currSpeed = player.targetSpeed + (gameplayManager.IsInWrongDirection(i) ? backSpeed : 0f);
 				float changeLineCoeff = t > 1 ? coeffDistance + (t - 1) * 0.3f : 1f;
@@ -547,7 +547,7 @@ public class PlayerOtherAI : MonoBehaviour
 				{
 					// This records the z of the car ahead in the own lane. Bonuses beyond that car
 					// are ignored later, because they cannot be reached without hitting it.
-					lastDistance = playerPosition;
+					lastDistance = carPositionZ;
 
 					float distanceCoeff = (distanceTemp - 6 * (isSpecialState?-2:0) - currSpeed * 0.18f) > 0? 1:-1 ;		// 获取距离状态
 					if(isSpecialState)
@@ -558,7 +558,7 @@ public class PlayerOtherAI : MonoBehaviour
 					// margin becomes -12, so cars count as farther away.
 					float coeff = 0.18f * currSpeed / (distanceTemp - 6 * (isSpecialState?-2:1));
 
-					res1.valuation += BaseAI.NORMAL_NEAR_CAR_COMPANY * distanceCoeff * coeff;
+					res1.valuation += BaseAI.NORMAL_NEAR_CAR_WEIGHT * distanceCoeff * coeff;
 					continue;
 				}
 
@@ -644,7 +644,7 @@ public class PlayerOtherAI : MonoBehaviour
 			{
 				GameObject go = info.Object;
 
-				float calcRes = currencyCalc(go, add, line, vec.z, BaseAI.TRUCK_DAJIAO_VALUATION, BaseAI.TRUCK_DAJIAO_VALUATION);
+				float calcRes = objectValuation(go, add, line, vec.z, BaseAI.TRUCK_DAJIAO_VALUATION, BaseAI.TRUCK_DAJIAO_VALUATION);
 				if(calcRes != 0f)
 				{
 					res1.valuation += calcRes;
@@ -660,7 +660,7 @@ public class PlayerOtherAI : MonoBehaviour
 			{
 				GameObject go = info.Object;
 
-				float calcRes = currencyCalc(go, add, line, vec.z, BaseAI.TRUCK_NULL_VALUATION, BaseAI.TRUCK_NULL_VALUATION);
+				float calcRes = objectValuation(go, add, line, vec.z, BaseAI.TRUCK_NULL_VALUATION, BaseAI.TRUCK_NULL_VALUATION);
 
 				if(calcRes != 0f)
 				{
@@ -677,7 +677,7 @@ public class PlayerOtherAI : MonoBehaviour
 			{
 				GameObject go = info.Object;
 
-				float calcRes = currencyCalc(go, add, line, vec.z, BaseAI.ROAD_GUARD_VALUATION, BaseAI.ROAD_GUARD_VALUATION);
+				float calcRes = objectValuation(go, add, line, vec.z, BaseAI.ROAD_GUARD_VALUATION, BaseAI.ROAD_GUARD_VALUATION);
 
 
 				if(calcRes != 0f)
@@ -694,7 +694,7 @@ public class PlayerOtherAI : MonoBehaviour
 	/// This gives the same distance-scaled score used for bonuses to a pooled object. It returns 0
 	/// when the object is outside the 100-unit view or not on the side being scored.
 	/// </summary>
-	private float currencyCalc(GameObject go, int add, int line, float playerz, float value, float somevalue)
+	private float objectValuation(GameObject go, int add, int line, float playerz, float value, float somevalue)
 	{
 		float propX = go.transform.position.x;
 		float propZ = go.transform.position.z;	
@@ -814,7 +814,7 @@ public class PlayerOtherAI : MonoBehaviour
 
 	public class vValue
 	{
-		public int distance;
+		public int lane;
 		public float valuation;
 
 		public vValue()
