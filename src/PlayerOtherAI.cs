@@ -32,7 +32,7 @@ public class PlayerOtherAI : MonoBehaviour
 		public const float NORMAL_NEAR_TURBO_WEIGHT = 2f;		// 近点涡轮计算权值
 		public const float NORMAL_NEAR_COIN_WEIGHT = 2f;		// 近点金币计算权值
 		public const float NORMAL_NEAR_SHIELD_WEIGHT = 2f;		// 近点护盾计算权值
-		public const float NORMAL_NEAR_TURBO_MAX_COMPANY = 6f;		// 超状态道具权值
+		public const float NORMAL_NEAR_TURBO_MAX_WEIGHT = 6f;		// 超状态道具权值
 
 		public const float PROPS_COIN_VALUATION = 0.1f;		// 金币估价
 		public const float PROPS_SHIELD_VALUATION = 0.5f;		// 护盾估价
@@ -540,7 +540,7 @@ public class PlayerOtherAI : MonoBehaviour
 				// This is the distance covered during a lane change, using the 0.18 s change time.
 				// Each lane beyond the first adds 0.3 to the factor. Example: two lanes away,
 				// normal state, speed 50 gives 0.18 * 1.8 * 50 = 16.2.
-				float bestDistance = 0.18f * (t > 1 ? coeffDistance + (t - 1) * 0.3f : 1f)* currSpeed;
+				float bestDistance = BaseAI.changeLaneTime * (t > 1 ? coeffDistance + (t - 1) * 0.3f : 1f)* currSpeed;
 
 
 				if( t == 0)
@@ -549,14 +549,14 @@ public class PlayerOtherAI : MonoBehaviour
 					// are ignored later, because they cannot be reached without hitting it.
 					lastDistance = carPositionZ;
 
-					float distanceCoeff = (distanceTemp - 6 * (isSpecialState?-2:0) - currSpeed * 0.18f) > 0? 1:-1 ;		// 获取距离状态
+					float distanceCoeff = (distanceTemp - 6 * (isSpecialState?-2:0) - currSpeed * BaseAI.changeLaneTime) > 0? 1:-1 ;		// 获取距离状态
 					if(isSpecialState)
 					{
 						distanceCoeff ++;
 					}
 					// The weight grows as the car gets nearer. In the special state the 6-unit
 					// margin becomes -12, so cars count as farther away.
-					float coeff = 0.18f * currSpeed / (distanceTemp - 6 * (isSpecialState?-2:1));
+					float coeff = BaseAI.changeLaneTime * currSpeed / (distanceTemp - 6 * (isSpecialState?-2:1));
 
 					res1.valuation += BaseAI.NORMAL_NEAR_CAR_WEIGHT * distanceCoeff * coeff;
 					continue;
@@ -601,11 +601,11 @@ public class PlayerOtherAI : MonoBehaviour
 				// The item counts only if it is farther away than the distance covered while
 				// switching lanes. The lane factor is 0 for the own lane, 0.3 for one lane away
 				// and 1.5 for two lanes away.
-				float distanceCoeff = (distanceTemp - player.targetSpeed * 0.18f * (t == 0 ? 0: t == 1f? 0.3: (t-1)*0.5+1) ) > 0 ? 1:0 ;		// 获取距离状态
+				float distanceCoeff = (distanceTemp - player.targetSpeed * BaseAI.changeLaneTime * (t == 0 ? 0: t == 1f? 0.3: (t-1)*0.5+1) ) > 0 ? 1:0 ;		// 获取距离状态
 
 				// The weight grows as the item gets nearer. Example: speed 50 and the item 9 ahead
 				// gives 0.18 * 50 / 9 = 1.0.
-				float coeff = 0.18f * player.targetSpeed / distanceTemp;
+				float coeff = BaseAI.changeLaneTime * player.targetSpeed / distanceTemp;
 
 			    if((int)curBonus.bonusType == (int)Prop.PropType.TURBO)		// 不能触发超级状态下的道具
 				{
@@ -615,21 +615,21 @@ public class PlayerOtherAI : MonoBehaviour
 						{
 							// A turbo in the own lane is worth three times more when the shared
 							// turbo counter is at 2.
-							float turboCoeff = OnTheRunGameplay.Instance.TurboCounter == 2? 6: 2f;
+							float turboCoeff = OnTheRunGameplay.Instance.TurboCounter == 2? BaseAI.NORMAL_NEAR_TURBO_MAX_WEIGHT: BaseAI.NORMAL_NEAR_TURBO_WEIGHT;
 							res1.valuation += turboCoeff * coeff;
 							continue;
 						}
 					}
-					res1.valuation += 2 * distanceCoeff * coeff;
+					res1.valuation += BaseAI.PROPS_TURBO_VALUATION * distanceCoeff * coeff;
 
 				}
 				else if(curBonus.bonusType.Equals(OnTheRunObjectsPool.ObjectType.BonusMoney))
 				{
-					res1.valuation += (t == 0? 2f: 0.1f) * distanceCoeff * coeff;
+					res1.valuation += (t == 0? BaseAI.NORMAL_NEAR_COIN_WEIGHT: BaseAI.PROPS_COIN_VALUATION) * distanceCoeff * coeff;
 				}
 				else if(curBonus.bonusType.Equals(OnTheRunObjectsPool.ObjectType.BonusShield))
 				{
-					res1.valuation += (t == 0? 2f: 0.5f) * distanceCoeff * coeff;
+					res1.valuation += (t == 0? BaseAI.NORMAL_NEAR_SHIELD_WEIGHT: BaseAI.PROPS_SHIELD_VALUATION) * distanceCoeff * coeff;
 				}
 			}
 		}
@@ -707,9 +707,9 @@ public class PlayerOtherAI : MonoBehaviour
 			float distanceTemp = propZ - playerz;
 
 			int laneCount = System.Math.Abs(line - propLane);
-			float distanceCoeff = (distanceTemp - player.targetSpeed * 0.18f * (laneCount == 0 ? 0: laneCount == 1f? 0.3: (laneCount-1)*0.5+1) ) > 0 ? 1:0 ;		// 获取距离状态
+			float distanceCoeff = (distanceTemp - player.targetSpeed * BaseAI.changeLaneTime * (laneCount == 0 ? 0: laneCount == 1f? 0.3: (laneCount-1)*0.5+1) ) > 0 ? 1:0 ;		// 获取距离状态
 
-			float coeff = 0.18f * player.targetSpeed / distanceTemp;
+			float coeff = BaseAI.changeLaneTime * player.targetSpeed / distanceTemp;
 
 			return value * distanceCoeff * coeff;
 		}
