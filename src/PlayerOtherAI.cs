@@ -121,7 +121,7 @@ public class PlayerOtherAI : MonoBehaviour
 		public void Reset()
 		{
 			truch = rearHit = special = turbo = changeLane = 0;
-			isTurbo = isRearHit = isSpecial = isTurbo = isChangeLane = false;
+			isTruch = isRearHit = isSpecial = isTurbo = isChangeLane = false;
 			nextTruch = nextRearHit = nextSpecial = nextTurbo = nextChangeLane = 0;
 		}
 	}
@@ -256,7 +256,6 @@ public class PlayerOtherAI : MonoBehaviour
 
 	void Awake()
 	{
-		string name = gameObject.name;
 		Debug.Log(string.Empty);
 	}
 
@@ -397,7 +396,7 @@ public class PlayerOtherAI : MonoBehaviour
 			else
 			{
 				isFirstChangeState = 0;
-				Vector3 aiPosition = new Vector3(transform.position.x , transform.position.y , transform.position.z);
+				Vector3 aiPosition = transform.position;
 				int currLane = player.CurrentLane;
 				m_searchRes = OnTheRunObjectsPool.Instance.findRoadWayNearCar(aiPosition + Vector3.back * 0, player.playerDraft, BaseAI.AI_VIEW_HEIGHT);
 
@@ -540,7 +539,7 @@ public class PlayerOtherAI : MonoBehaviour
 				// This is the distance covered during a lane change, using the 0.18 s change time.
 				// Each lane beyond the first adds 0.3 to the factor. Example: two lanes away,
 				// normal state, speed 50 gives 0.18 * 1.8 * 50 = 16.2.
-				float bestDistance = BaseAI.changeLaneTime * (t > 1 ? coeffDistance + (t - 1) * 0.3f : 1f)* currSpeed;
+				float bestDistance = BaseAI.changeLaneTime * changeLineCoeff * currSpeed;
 
 
 				if( t == 0)
@@ -593,8 +592,6 @@ public class PlayerOtherAI : MonoBehaviour
 				{
 					continue;
 				}
-
-				string name = curBonus.gameObject.name;
 
 				float distanceTemp = propZ - vec.z;
 
@@ -702,8 +699,6 @@ public class PlayerOtherAI : MonoBehaviour
 		bool isWorking = add > 0 ? propLane > line : add == 0 ? propLane == line : propLane < line;
 		if(playerz + BaseAI.AI_VIEW_HEIGHT > propZ && propZ > playerz && isWorking)
 		{
-			string name = go.gameObject.name;
-
 			float distanceTemp = propZ - playerz;
 
 			int laneCount = System.Math.Abs(line - propLane);
