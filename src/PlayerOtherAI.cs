@@ -533,7 +533,7 @@ public class PlayerOtherAI : MonoBehaviour
 			{
 				int t = System.Math.Abs(i - line);
 				float carPositionZ = m_searchRes[i].transform.position.z;
-				float distanceTemp = m_searchRes[i].transform.position.z - vec.z ;
+				float distanceTemp = carPositionZ - vec.z ;
 				float currSpeed = player.targetSpeed + (gameplayManager.IsInWrongDirection(i) ? backSpeed : 0f);
 				float changeLineCoeff = t > 1 ? coeffDistance + (t - 1) * 0.3f : 1f;
 				// This is the distance covered during a lane change, using the 0.18 s change time.
